@@ -81,6 +81,46 @@ namespace SELLEZO
         }
     }
 
+    // Botão dark/gold: face escura, moldura dourada que acende no hover, texto em capitais douradas
+    internal class GoldButton : Control
+    {
+        bool hover;
+        public float CapsSize = 9f;          // tamanho das capitais; GoldForm.SameSize iguala o grupo
+
+        public GoldButton(string text, Rectangle r)
+        {
+            Text = text; Bounds = r;
+            Cursor = Cursors.Hand;
+            // Click is raised by OnMouseUp alone, so the native click must not raise it as well.
+            SetStyle(ControlStyles.StandardClick | ControlStyles.StandardDoubleClick, false);
+            SetStyle(ControlStyles.UserPaint | ControlStyles.SupportsTransparentBackColor |
+                     ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer, true);
+            BackColor = Color.Transparent;
+        }
+
+        protected override void OnMouseEnter(EventArgs e) { hover = true; Invalidate(); }
+        protected override void OnMouseLeave(EventArgs e) { hover = false; Invalidate(); }
+        protected override void OnEnabledChanged(EventArgs e) { Invalidate(); base.OnEnabledChanged(e); }
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            // Like GoldCheck, a release outside the button cancels the click.
+            if (e.Button == MouseButtons.Left && ClientRectangle.Contains(e.Location)) { Sfx.Click(); OnClick(EventArgs.Empty); }
+        }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            Graphics g = e.Graphics;
+            g.SmoothingMode = SmoothingMode.AntiAlias;
+            g.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAliasGridFit;
+            Rectangle r = new Rectangle(0, 0, Width - 1, Height - 1);
+            using (LinearGradientBrush bg = new LinearGradientBrush(ClientRectangle, Color.FromArgb(44, 35, 24), Color.FromArgb(22, 17, 12), LinearGradientMode.Vertical))
+                g.FillRectangle(bg, ClientRectangle);
+            using (Pen p = new Pen(!Enabled ? Color.FromArgb(70, 60, 48) : hover ? Skin.GoldLight : Skin.Gold))
+                g.DrawRectangle(p, r);
+            Skin.GoldCaps(g, Text, new RectangleF(0, 0, Width, Height), CapsSize, 1.2f, StringAlignment.Center, true);
+        }
+    }
+
     // ComboBox estilo dark/gold fantasy (estilo: nativo Flat; lista: desenhada; a seta ganha cor a três estados)
     internal class DarkCombo : ComboBox
     {

@@ -21,6 +21,8 @@ namespace SELLEZO {
         public long Dl => GzSize > 0 ? GzSize : Size;
     }
 
+    enum Kind { }
+
     class Btn { public string Id; public Rectangle R; public Kind Kind;
                 public Func<string> Label; public Func<string> Tip; public Action Click;
                 public bool Hover; public bool Enabled = true; public bool Visible = true; }
