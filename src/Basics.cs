@@ -364,7 +364,7 @@ namespace SELLEZO
                 bx += bw + sp;
             }
             GoldForm.SameSize(btns.ToArray());
-            d.ShowDialog(owner);
+            using (d) d.ShowDialog(owner);
             return result;
         }
 
@@ -490,7 +490,7 @@ namespace SELLEZO
             // return null.
             d.AddButton(L.T("select"), new Rectangle(154, 440, 126, 34), delegate { if (tree.SelectedNode != null) { result = (string)tree.SelectedNode.Tag; d.Close(); } });
             d.AddButton(L.T("cancel"), new Rectangle(290, 440, 126, 34), delegate { d.Close(); });
-            d.ShowDialog(owner);
+            using (d) d.ShowDialog(owner);
             return result;
         }
     }

@@ -48,7 +48,9 @@ namespace SELLEZO.Tests
         [Fact]
         public void DlgShowGivesTheButtonClicked()
         {
-            Assert.Equal(1, Modal(() => Dlg.Show(null, "Title", "Text", "A", "B", "C"), d => Press(d, "B")));
+            GoldForm shown = null;
+            Assert.Equal(1, Modal(() => Dlg.Show(null, "Title", "Text", "A", "B", "C"), d => { shown = d; Press(d, "B"); }));
+            Assert.True(shown.IsDisposed);
             Assert.Equal(-1, Modal(() => Dlg.Show(null, "Title", "Text", "A", "B"), d => Raise(d, "OnKeyDown", new KeyEventArgs(Keys.Escape))));
             Assert.True(Modal(() => Dlg.YesNo(null, "Title", "Text"), d => Press(d, "YES")));
             Assert.False(Modal(() => Dlg.YesNo(null, "Title", "Text"), d => Press(d, "NO")));
@@ -100,7 +102,9 @@ namespace SELLEZO.Tests
         {
             // The drive's root, not the first root listed: the start folder is the one selected.
             string root = Path.GetPathRoot(Path.GetTempPath());
-            Assert.Equal(root, Modal(() => Dlg.PickFolder(null, root), d => Press(d, "SELECT")));
+            GoldForm shown = null;
+            Assert.Equal(root, Modal(() => Dlg.PickFolder(null, root), d => { shown = d; Press(d, "SELECT"); }));
+            Assert.True(shown.IsDisposed);
             Assert.Null(Modal(() => Dlg.PickFolder(null, root), d => Press(d, "CANCEL")));
         }
     }
