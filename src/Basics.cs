@@ -29,9 +29,9 @@ namespace SELLEZO
             Graphics g = e.Graphics;
             using (SolidBrush bg = new SolidBrush(Skin.FieldBg))
                 g.FillRectangle(bg, this.ClientRectangle);
-            bool focusd = Inner != null && Inner.Focused;
+            bool focused = Inner != null && Inner.Focused;
             // A read-only field always gets the dim border, whether focused or not.
-            using (Pen p = new Pen(Inner != null && Inner.ReadOnly ? Color.FromArgb(70, 60, 48) : (focusd ? Skin.Gold : Skin.GoldDark)))
+            using (Pen p = new Pen(Inner != null && Inner.ReadOnly ? Color.FromArgb(70, 60, 48) : (focused ? Skin.Gold : Skin.GoldDark)))
                 g.DrawRectangle(p, 0, 0, this.Width - 1, this.Height - 1);
         }
     }
@@ -453,7 +453,7 @@ namespace SELLEZO
                 while (full != null && !Directory.Exists(full)) full = Path.GetDirectoryName(full);
                 if (full != null)
                 {
-                    TreeNode start0 = null;
+                    TreeNode startRoot = null;
                     foreach (TreeNode rn in tree.Nodes)
                     {
                         // The trailing backslash stops "C:\Foo" from matching "C:\FooBar". The
@@ -461,9 +461,9 @@ namespace SELLEZO
                         // the drive.
                         string rp = ((string)rn.Tag).TrimEnd('\\') + "\\";
                         if ((full.TrimEnd('\\') + "\\").StartsWith(rp, StringComparison.OrdinalIgnoreCase))
-                            if (start0 == null || rp.Length > ((string)start0.Tag).Length) start0 = rn;
+                            if (startRoot == null || rp.Length > ((string)startRoot.Tag).Length) startRoot = rn;
                     }
-                    TreeNode cur = start0;
+                    TreeNode cur = startRoot;
                     // If no child matches, for example because the folder is hidden or access is
                     // denied, cur becomes null and nothing is selected.
                     while (cur != null && !string.Equals(((string)cur.Tag).TrimEnd('\\'), full.TrimEnd('\\'), StringComparison.OrdinalIgnoreCase))

@@ -92,8 +92,8 @@ namespace SELLEZO {
             if (OlyHour >= 0 && OlyPeriodMs > 0) {
                 // The start is built on today's local date and then moved back onto the server
                 // clock by the local difference.
-                DateTime l = Local(now), smp = new DateTime(l.Year, l.Month, l.Day, OlyHour, OlyMin, 0);
-                long olyStart = now + (long)(smp - l).TotalMilliseconds;
+                DateTime l = Local(now), olyLocal = new DateTime(l.Year, l.Month, l.Day, OlyHour, OlyMin, 0);
+                long olyStart = now + (long)(olyLocal - l).TotalMilliseconds;
                 // A window that has already closed today moves to the same time tomorrow. A window
                 // still running keeps today's start and is marked live.
                 if (olyStart + OlyPeriodMs <= now) olyStart += 86400000;
