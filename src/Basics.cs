@@ -231,7 +231,7 @@ namespace SELLEZO
             Rectangle r = ClientRectangle;
             using (LinearGradientBrush bg = new LinearGradientBrush(r, Color.FromArgb(30, 24, 17), Color.FromArgb(14, 11, 8), LinearGradientMode.Vertical))
                 g.FillRectangle(bg, r);
-            Skin.Glass(g, new Rectangle(0, 0, r.Width, r.Height), 0);
+            Skin.Glass(g, r, 0);
 
             Skin.GoldCaps(g, L.Upper(Title), new RectangleF(48, 10, r.Width - 96, 30),
                 Skin.Fit(L.Upper(Title), 12f, 2.5f, r.Width - 110, 8f), 2.5f, StringAlignment.Center, true);
